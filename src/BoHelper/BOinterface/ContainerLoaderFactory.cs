@@ -1,0 +1,115 @@
+using System.IO;
+using System.IO.Packaging;
+using ZenbeFen.SetupTooling.GUIDomainAssemblyLoader;
+using DTMSetup.BoHelper.XML;
+
+
+namespace DTMSetup.BoHelper.BOinterface
+{
+    internal static class ContainerLoaderFactory
+    {
+        #region public Members
+        /// <summary>
+        /// A source path means a new installation, which may load from either container; without
+        /// one, only the installed target container is used.
+        /// </summary>
+        public static GUIContainerAssemblyLoader CreateContainerLoader( string sourceContainerPath, string targetContainerPath, BoLogger logger )
+        {
+            GUIContainerAssemblyLoader loader = null;
+
+            if( !string.IsNullOrEmpty( sourceContainerPath ) )
+            {
+                loader = CrateContainerLoaderForNewInstallation( sourceContainerPath, targetContainerPath, logger );
+            }
+            else
+            {
+                loader = CreateContainerLoaderForMaintenanceInstallation( targetContainerPath, logger );
+            }
+
+            return loader;
+        }
+        #endregion
+
+        #region Private members
+        private static GUIContainerAssemblyLoader CrateContainerLoaderForNewInstallation( string sourceContainerPath, string targetContainerPath, BoLogger logger )
+        {
+            GUIContainerAssemblyLoader loader = null;
+
+            // The target is opened inside the try, so a missing or unreadable target falls back to
+            // loading from the source alone.
+            var source = Package.Open( sourceContainerPath, FileMode.Open, FileAccess.Read );
+
+            try
+            {
+                var target = Package.Open( targetContainerPath, FileMode.Open, FileAccess.Read );
+                loader = ContainerAssemblyAccess.CreateContainerAssemblyLoader( FindNewestAssembly( source, target, logger ), (object)logger );
+                target.Close();
+            }
+            catch
+            {
+                loader = ContainerAssemblyAccess.CreateContainerAssemblyLoader( source, (object)logger );
+            }
+
+            source.Close();
+            return loader;
+        }
+
+        /// <summary>
+        /// On equal versions the source wins. If the target holds no loadable assembly, the source
+        /// is used.
+        /// </summary>
+        private static Package FindNewestAssembly( Package sourceContainer, Package targetContainer, BoLogger logger )
+        {
+            Package result = null;
+
+            if( sourceContainer != null )
+            {
+                if( targetContainer != null )
+                {
+                    using( var sourceLoader = ContainerAssemblyAccess.CreateContainerAssemblyLoader( sourceContainer, (object)logger ) )
+                    {
+                        result = sourceContainer;
+                        try
+                        {
+                            using( var targetLoader = ContainerAssemblyAccess.CreateContainerAssemblyLoader( targetContainer, (object)logger ) )
+                            {
+                                if( sourceLoader.AssemblyVersion >= targetLoader.AssemblyVersion )
+                                {
+                                    result = sourceContainer;
+                                }
+                                else
+                                {
+                                    result = targetContainer;
+                                }
+                            }
+                        }
+                        catch
+                        {
+                            // no SetupTooling assembly in target - so fall back to default source assembly.
+                        }
+                    }
+                }
+                else
+                {
+                    result = sourceContainer;
+                }
+            }
+            else if( targetContainer != null )
+            {
+                result = targetContainer;
+            }
+
+            return result;
+        }
+
+        private static GUIContainerAssemblyLoader CreateContainerLoaderForMaintenanceInstallation( string targetContainerPath, BoLogger logger )
+        {
+            var target = Package.Open( targetContainerPath, FileMode.Open, FileAccess.Read );
+            var loader = ContainerAssemblyAccess.CreateContainerAssemblyLoader( target, (object)logger );
+            target.Close();
+
+            return loader;
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,25 @@
+namespace DTMSetup.BoHelper.XML.Status {
+    using System;
+    
+    /// <remarks/>
+    [System.SerializableAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.zenbefen.biz/setup-tooling/types")]
+    public enum RegistryValueType {
+        
+        /// <remarks/>
+        REG_SZ,
+        
+        /// <remarks/>
+        REG_DWORD,
+        
+        /// <remarks/>
+        REG_BINARY,
+        
+        /// <remarks/>
+        REG_EXPAND_SZ,
+        
+        /// <remarks/>
+        REG_MULTI_SZ,
+    }
+}
