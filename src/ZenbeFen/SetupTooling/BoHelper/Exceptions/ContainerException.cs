@@ -4,6 +4,17 @@ using System.Globalization;
 
 namespace ZenbeFen.SetupTooling.BoHelper.Exceptions
 {
+    public class ContainerException : Exception
+    {
+        public ContainerException(string message) : base(message)
+        {
+        }
+
+        public ContainerException(string message, Exception innerException) : base(message, innerException)
+        {
+        }
+    }
+
     public class ContainerInitializationException : ContainerException
     {
         public ContainerInitializationException(SetupStatus status) : base(FormatMessage(status.Message))
