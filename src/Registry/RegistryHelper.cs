@@ -105,10 +105,10 @@ namespace DTMSetup.Registry
             RegistryKey Software = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("Software", RegistryKeyPermissionCheck.ReadSubTree);
             foreach (string subkeyname in Software.GetSubKeyNames())
             {
-                if (subkeyname.CompareTo(@"Landezo+Dradalio Process Solutions AG") == 0)
+                if (string.Compare(subkeyname, @"Landezo+Dradalio Process Solutions AG", StringComparison.OrdinalIgnoreCase) == 0)
                 {
                     RegistryKey EHKey = Software.OpenSubKey(subkeyname, RegistryKeyPermissionCheck.ReadSubTree);
-                    RegistryKey DTMKey = EHKey.OpenSubKey("DTMSetupMSI\\Settings", RegistryKeyPermissionCheck.ReadSubTree);
+                    RegistryKey DTMKey = EHKey.OpenSubKey("DTMSetupMSI\\Settings", writable ? RegistryKeyPermissionCheck.ReadWriteSubTree : RegistryKeyPermissionCheck.ReadSubTree);
                     if (DTMKey != null)
                     {
                         RegKey = DTMKey;
@@ -150,7 +150,7 @@ namespace DTMSetup.Registry
             RegistryKey backup = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\Classes\Installer\UpgradeCodes", true);
             foreach (string subkeyname in backup.GetSubKeyNames())
             {
-                if (subkeyname.CompareTo(upgradeCode) == 0)
+                if (string.Compare(subkeyname, upgradeCode, StringComparison.OrdinalIgnoreCase) == 0)
                 {
                     backup.DeleteSubKey(upgradeCode);
                     break;
