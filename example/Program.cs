@@ -53,7 +53,7 @@ namespace DTMSetup.Example
             long count = 0;
             long size = 0;
             setup.GetRemovedFeatureCountAndSize( ref count, ref size );
-            Console.WriteLine( "Removed: {0} package(s), {1} freed or taken", count, size );
+            Console.WriteLine( "To remove: {0} package(s), disk space change {1}", count, size );
             setup.GetVerifyFeatureCountAndSize( ref count, ref size );
             Console.WriteLine( "To verify: {0} package(s), {1} in all", count, size );
 
