@@ -2,7 +2,6 @@
 // feature list out of its package, plans nothing itself, applies the new states the installer sets and
 // reports progress. It answers every call with a serialised SetupStatus and has no install engine.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.IO.Packaging;
 using System.Linq;
@@ -24,8 +23,6 @@ namespace ZenbeFen.SetupTooling.BoHelper
         private ISetupLogging logger;
 
         private XDocument featureList;
-
-        private readonly Dictionary<string, string> properties = new Dictionary<string, string>();
 
         private bool cancelled;
 
@@ -107,8 +104,7 @@ namespace ZenbeFen.SetupTooling.BoHelper
                 }
                 foreach( var property in root.Descendants( TypesNs + "Name" ) )
                 {
-                    properties[ property.Value ] = (string)property.Parent.Element( TypesNs + "Value" ) ?? string.Empty;
-                    logger.LogInfo( Source, "Property '" + property.Value + "' set" );
+                    logger.LogInfo( Source, "Property '" + property.Value + "' set to '" + (string)property.Parent.Element( TypesNs + "Value" ) + "'" );
                 }
             } );
         }

@@ -39,16 +39,8 @@ namespace ZenbeFen.SetupTooling.GUIDomainAssemblyLoader
             // The new domain finds this assembly, and the interfaces both sides share, by name.
             var setup = new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory };
             domain = AppDomain.CreateDomain( "SetupContainer", null, setup );
-            try
-            {
-                host = (ContainerHost)domain.CreateInstanceAndUnwrap( typeof( ContainerHost ).Assembly.FullName, typeof( ContainerHost ).FullName );
-                AssemblyVersion = host.Load( assembly );
-            }
-            catch
-            {
-                Dispose();
-                throw;
-            }
+            host = (ContainerHost)domain.CreateInstanceAndUnwrap( typeof( ContainerHost ).Assembly.FullName, typeof( ContainerHost ).FullName );
+            AssemblyVersion = host.Load( assembly );
         }
 
         public Version AssemblyVersion { get; }
@@ -90,20 +82,7 @@ namespace ZenbeFen.SetupTooling.GUIDomainAssemblyLoader
 
         public void Execute( string name, ref object[] parameters )
         {
-            MethodInfo method = container.GetType().GetMethod( name );
-            if( method == null )
-            {
-                throw new MissingMethodException( ContainerClass, name );
-            }
-
-            try
-            {
-                method.Invoke( container, parameters );
-            }
-            catch( TargetInvocationException ex )
-            {
-                throw ex.InnerException;
-            }
+            container.GetType().GetMethod( name ).Invoke( container, parameters );
         }
 
         public override object InitializeLifetimeService()
