@@ -9,14 +9,17 @@ namespace DTMSetup.Tests
 {
     /// <summary>
     /// A key under LocalMachine made for a test; the part of its path that did not exist before is
-    /// removed again.
+    /// removed again. Mono's Close of one handle ends every open handle of that key, so each use opens it anew.
     /// </summary>
     public sealed class TestKey : IDisposable
     {
         private readonly string created;
 
+        private readonly string path;
+
         public TestKey( string path )
         {
+            this.path = path;
             string[] names = path.Split( '\\' );
             for( int i = 0; i < names.Length && created == null; i++ )
             {
@@ -27,14 +30,13 @@ namespace DTMSetup.Tests
                     created = exists ? null : string.Join( "\\", names, 0, i + 1 );
                 }
             }
-            Key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey( path );
+            Microsoft.Win32.Registry.LocalMachine.CreateSubKey( path ).Close();
         }
 
-        public RegistryKey Key { get; }
+        public RegistryKey Key => Microsoft.Win32.Registry.LocalMachine.OpenSubKey( path, true );
 
         public void Dispose()
         {
-            Key.Close();
             if( created != null )
             {
                 Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree( created, false );
@@ -70,9 +72,9 @@ namespace DTMSetup.Tests
                 RegistryHelper.RemoveRegistrySetupLanguage();
                 RegistryHelper.RemoveRegistryMigrationState();
 
-                Assert.Null( RegistryHelper.GetRegistryContainerPath() );
+                Assert.Equal( string.Empty, RegistryHelper.GetRegistryContainerPath() );
                 Assert.Equal( 0, RegistryHelper.GetRegistrySetupLanguage() );
-                Assert.Null( RegistryHelper.GetRegistryMigrationState() );
+                Assert.Equal( string.Empty, RegistryHelper.GetRegistryMigrationState() );
             }
         }
 
@@ -130,19 +132,22 @@ namespace DTMSetup.Tests
         }
 
         [Fact]
-        public void GetInstalledProductCodesBlocksEveryCode()
+        public void GetInstalledProductCodesMovesThemToEveryBlock()
         {
-            string installed = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Installer\UpgradeCodes\" + RegistryHelper.ConvertGuid( RegistryBlocks.upgradeCodes[ 0 ] );
+            string installed = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Installer\UpgradeCodes\" + RegistryHelper.ConvertGuid( RegistryBlocks.upgradeCodes[ 1 ] );
+            string product = RegistryHelper.ConvertGuid( ProductCode );
             using( var codes = new TestKey( UpgradeCodesPath ) )
-            using( new TestKey( installed ) )
+            using( var entry = new TestKey( installed ) )
             {
-                Assert.Empty( RegistryHelper.GetInstalledProductCodes() );
+                entry.Key.SetValue( product, string.Empty );
+
+                Assert.Equal( new[] { product }, RegistryHelper.GetInstalledProductCodes() );
 
                 Assert.Equal( RegistryBlocks.upgradeCodes.Length, codes.Key.GetSubKeyNames().Length );
-                Assert.Equal( string.Empty, codes.Key.OpenSubKey( RegistryHelper.ConvertGuid( RegistryBlocks.upgradeCodes[ 1 ] ) ).GetValue( string.Empty ) );
-                using( var stays = Microsoft.Win32.Registry.LocalMachine.OpenSubKey( installed ) )
+                Assert.Equal( string.Empty, codes.Key.OpenSubKey( RegistryHelper.ConvertGuid( RegistryBlocks.upgradeCodes[ 0 ] ) ).GetValue( product ) );
+                using( var removed = Microsoft.Win32.Registry.LocalMachine.OpenSubKey( installed ) )
                 {
-                    Assert.NotNull( stays );
+                    Assert.Null( removed );
                 }
                 RegistryHelper.RemovePreviousSetupBlocks();
             }

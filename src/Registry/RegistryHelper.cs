@@ -47,7 +47,7 @@ namespace DTMSetup.Registry
                     var regKey = GetSettingsKey(false);
                     if (regKey != null)
                     {
-                        value = (T)regKey.GetValue(key);
+                        value = (T)regKey.GetValue(key, defaultValue);
                         regKey.Close();
                     }
                 }
@@ -109,6 +109,7 @@ namespace DTMSetup.Registry
                 {
                     RegistryKey EHKey = Software.OpenSubKey(subkeyname, RegistryKeyPermissionCheck.ReadSubTree);
                     RegistryKey DTMKey = EHKey.OpenSubKey("DTMSetupMSI\\Settings", writable ? RegistryKeyPermissionCheck.ReadWriteSubTree : RegistryKeyPermissionCheck.ReadSubTree);
+                    EHKey.Close();
                     if (DTMKey != null)
                     {
                         RegKey = DTMKey;
@@ -116,6 +117,7 @@ namespace DTMSetup.Registry
                     }
                 }
             }
+            Software.Close();
             return RegKey;
         }
 
@@ -131,7 +133,10 @@ namespace DTMSetup.Registry
             RegistryKey backup = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\Classes\Installer\UpgradeCodes", true);
             RegistryKey block = backup.CreateSubKey(upgradeCode);
             block.SetValue(productCode, "");
-            return block.ToString();
+            result = block.ToString();
+            block.Close();
+            backup.Close();
+            return result;
         }
 
         public static string CreatePreviousSetupBlockEx(string upgradeCode, string productCode)
@@ -156,6 +161,7 @@ namespace DTMSetup.Registry
                     break;
                 }
             }
+            backup.Close();
             return result;
         }
 
@@ -234,28 +240,34 @@ namespace DTMSetup.Registry
         }
 
         /// <summary>
-        /// Remove the product code to old Fieldcare blocks
+        /// Moves the product codes of an installed old Fieldcare version from its upgrade-code entry to the old Fieldcare blocks
         /// </summary>
-        /// <returns>An array of false fcs product codes as string objects.</returns>
+        /// <returns>The packed product codes of the installed old Fieldcare version.</returns>
         public static List<string> GetInstalledProductCodes()
         {
             List<string> result = new List<string>();
 
             const string keyName = "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Installer\\UpgradeCodes";
-            RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(keyName, RegistryKeyPermissionCheck.ReadSubTree);
+            RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(keyName, RegistryKeyPermissionCheck.ReadWriteSubTree);
             var arr = key.GetSubKeyNames();
             foreach (string s in arr)
             {
                 if (IsInBlockList(s))
                 {
                     RegistryKey blocked = key.OpenSubKey(s, RegistryKeyPermissionCheck.ReadSubTree);
-                    key.DeleteSubKey("");
+                    result.AddRange(blocked.GetValueNames());
+                    blocked.Close();
+                    key.DeleteSubKey(s);
                     break;
                 }
             }
+            key.Close();
             foreach (string uuid in RegistryBlocks.upgradeCodes)
             {
-                CreatePreviousSetupBlockEx(uuid, "");
+                foreach (string productCode in result)
+                {
+                    CreatePreviousSetupBlock(ConvertGuid(uuid), productCode);
+                }
             }
             return result;
         }
@@ -317,7 +329,7 @@ namespace DTMSetup.Registry
             bool result = false;
             foreach (string test in RegistryBlocks.upgradeCodes)
             {
-                if (test.Equals(upgradeCode))
+                if (ConvertGuid(test).Equals(upgradeCode, StringComparison.OrdinalIgnoreCase))
                 {
                     result = true;
                     break;
