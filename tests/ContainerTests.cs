@@ -113,6 +113,9 @@ namespace DTMSetup.Tests
             Assert.Equal( string.Empty, setup.GetFeatureList() );
             Assert.False( setup.SetFeatureList( setup.XmlString ) );
             Assert.Null( setup.InstallFeatureList( null ) );
+
+            setup.ReleaseContainer();
+            Assert.Null( typeof( BOinterfaceBase ).GetProperty( "Loader", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance ).GetValue( setup ) );
         }
 
         [Fact]

@@ -153,7 +153,7 @@ namespace DTMSetup.BoHelper.BOinterface
 
         /// <summary>
         /// Close is sent to the container before the loader is disposed, since the call needs the
-        /// loader alive. The logger is disposed even when nothing was initialised.
+        /// loader alive. The loader of a failed initialisation and the logger are disposed too.
         /// </summary>
         public void ReleaseContainer()
         {
@@ -163,12 +163,15 @@ namespace DTMSetup.BoHelper.BOinterface
                 {
                     object[] parameters = { };
                     Loader.ExecuteFunction( "Close", ref parameters );
-
-                    Loader.Dispose();
-                    Loader = null;
                 }
 
                 IsInitialised = false;
+            }
+
+            if( Loader != null )
+            {
+                Loader.Dispose();
+                Loader = null;
             }
 
             if( _logger != null )

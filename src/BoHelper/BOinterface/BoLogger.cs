@@ -28,7 +28,7 @@ namespace DTMSetup.BoHelper.BOinterface
 
     public class BoLogger : MarshalByRefObject, ISetupLogging, IDisposable
     {
-        private readonly object logBlock = new object();
+        private static readonly object logBlock = new object();
 
         /// <summary>
         /// The queue is static, so all logger instances share it, and each constructor replaces it

@@ -37,20 +37,25 @@ namespace DTMSetup.BoHelper.BOinterface
 
             // The target is opened inside the try, so a missing or unreadable target falls back to
             // loading from the source alone.
+            // Both packages are closed even when no loader can be created.
             var source = Package.Open( sourceContainerPath, FileMode.Open, FileAccess.Read );
+            Package target = null;
 
             try
             {
-                var target = Package.Open( targetContainerPath, FileMode.Open, FileAccess.Read );
+                target = Package.Open( targetContainerPath, FileMode.Open, FileAccess.Read );
                 loader = ContainerAssemblyAccess.CreateContainerAssemblyLoader( FindNewestAssembly( source, target, logger ), (object)logger );
-                target.Close();
             }
             catch
             {
                 loader = ContainerAssemblyAccess.CreateContainerAssemblyLoader( source, (object)logger );
             }
+            finally
+            {
+                target?.Close();
+                source.Close();
+            }
 
-            source.Close();
             return loader;
         }
 
@@ -104,9 +109,16 @@ namespace DTMSetup.BoHelper.BOinterface
 
         private static GUIContainerAssemblyLoader CreateContainerLoaderForMaintenanceInstallation( string targetContainerPath, BoLogger logger )
         {
+            GUIContainerAssemblyLoader loader;
             var target = Package.Open( targetContainerPath, FileMode.Open, FileAccess.Read );
-            var loader = ContainerAssemblyAccess.CreateContainerAssemblyLoader( target, (object)logger );
-            target.Close();
+            try
+            {
+                loader = ContainerAssemblyAccess.CreateContainerAssemblyLoader( target, (object)logger );
+            }
+            finally
+            {
+                target.Close();
+            }
 
             return loader;
         }
