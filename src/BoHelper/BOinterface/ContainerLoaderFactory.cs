@@ -19,7 +19,7 @@ namespace DTMSetup.BoHelper.BOinterface
 
             if( !string.IsNullOrEmpty( sourceContainerPath ) )
             {
-                loader = CrateContainerLoaderForNewInstallation( sourceContainerPath, targetContainerPath, logger );
+                loader = CreateContainerLoaderForNewInstallation( sourceContainerPath, targetContainerPath, logger );
             }
             else
             {
@@ -31,7 +31,7 @@ namespace DTMSetup.BoHelper.BOinterface
         #endregion
 
         #region Private members
-        private static GUIContainerAssemblyLoader CrateContainerLoaderForNewInstallation( string sourceContainerPath, string targetContainerPath, BoLogger logger )
+        private static GUIContainerAssemblyLoader CreateContainerLoaderForNewInstallation( string sourceContainerPath, string targetContainerPath, BoLogger logger )
         {
             GUIContainerAssemblyLoader loader = null;
 
@@ -44,11 +44,11 @@ namespace DTMSetup.BoHelper.BOinterface
             try
             {
                 target = Package.Open( targetContainerPath, FileMode.Open, FileAccess.Read );
-                loader = ContainerAssemblyAccess.CreateContainerAssemblyLoader( FindNewestAssembly( source, target, logger ), (object)logger );
+                loader = ContainerAssemblyAccess.CreateContainerAssemblyLoader( FindNewestAssembly( source, target, logger ), logger );
             }
             catch
             {
-                loader = ContainerAssemblyAccess.CreateContainerAssemblyLoader( source, (object)logger );
+                loader = ContainerAssemblyAccess.CreateContainerAssemblyLoader( source, logger );
             }
             finally
             {
@@ -71,12 +71,12 @@ namespace DTMSetup.BoHelper.BOinterface
             {
                 if( targetContainer != null )
                 {
-                    using( var sourceLoader = ContainerAssemblyAccess.CreateContainerAssemblyLoader( sourceContainer, (object)logger ) )
+                    using( var sourceLoader = ContainerAssemblyAccess.CreateContainerAssemblyLoader( sourceContainer, logger ) )
                     {
                         result = sourceContainer;
                         try
                         {
-                            using( var targetLoader = ContainerAssemblyAccess.CreateContainerAssemblyLoader( targetContainer, (object)logger ) )
+                            using( var targetLoader = ContainerAssemblyAccess.CreateContainerAssemblyLoader( targetContainer, logger ) )
                             {
                                 if( sourceLoader.AssemblyVersion >= targetLoader.AssemblyVersion )
                                 {
@@ -113,7 +113,7 @@ namespace DTMSetup.BoHelper.BOinterface
             var target = Package.Open( targetContainerPath, FileMode.Open, FileAccess.Read );
             try
             {
-                loader = ContainerAssemblyAccess.CreateContainerAssemblyLoader( target, (object)logger );
+                loader = ContainerAssemblyAccess.CreateContainerAssemblyLoader( target, logger );
             }
             finally
             {
