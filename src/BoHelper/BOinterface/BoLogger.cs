@@ -99,10 +99,7 @@ namespace DTMSetup.BoHelper.BOinterface
         {
             if( IsDebugEnabled() )
             {
-                var source = logSource;
-                var msg = message;
-
-                PrepareMessages( "Debug", source, msg );
+                PrepareMessages( "Debug", logSource, message );
             }
         }
 
@@ -110,10 +107,7 @@ namespace DTMSetup.BoHelper.BOinterface
         {
             if( IsInfoEnabled() )
             {
-                var source = logSource;
-                var msg = message;
-
-                PrepareMessages( "Info", source, msg );
+                PrepareMessages( "Info", logSource, message );
             }
         }
 
@@ -121,10 +115,7 @@ namespace DTMSetup.BoHelper.BOinterface
         {
             if( IsWarnEnabled() )
             {
-                var source = logSource;
-                var msg = message;
-
-                PrepareMessages( "Warning", source, msg );
+                PrepareMessages( "Warning", logSource, message );
             }
         }
 
@@ -132,20 +123,14 @@ namespace DTMSetup.BoHelper.BOinterface
         {
             if( IsErrorEnabled() )
             {
-                var source = logSource;
-                var msg = message;
-
-                PrepareMessages( "Error", source, msg );
+                PrepareMessages( "Error", logSource, message );
 
             }
         }
 
         public void LogFatal( string logSource, string message )
         {
-            var source = logSource;
-            var msg = message;
-
-            PrepareMessages( "Fatal", source, msg );
+            PrepareMessages( "Fatal", logSource, message );
         }
 
         #endregion
@@ -261,7 +246,7 @@ namespace DTMSetup.BoHelper.BOinterface
             }
         }
 
-        private void AssynchAddToLogContent( string message )
+        private void AsyncAddToLogContent( string message )
         {
             ThreadPool.QueueUserWorkItem( ThreadPoolCallback, message );
         }
