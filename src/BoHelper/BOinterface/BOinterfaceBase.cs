@@ -225,10 +225,10 @@ namespace DTMSetup.BoHelper.BOinterface
                 object[] parameters = { xmlProperty, string.Empty };
                 Loader.ExecuteFunction( "SetSetupProperties", ref parameters );
 
-                SetupStatus statusResult2 = BOSerialiser.DeserialiseObject<SetupStatus>( parameters[1] as string );
-                if( statusResult2.Classification != StatusType.Success )
+                SetupStatus statusResult = BOSerialiser.DeserialiseObject<SetupStatus>( parameters[1] as string );
+                if( statusResult.Classification != StatusType.Success )
                 {
-                    throw new Exception( statusResult2.InnerException.Message );
+                    throw new Exception( statusResult.InnerException.Message );
                 }
             }
         }
@@ -381,7 +381,7 @@ namespace DTMSetup.BoHelper.BOinterface
             {
                 // The summary's disk space can be negative, so the absolute value is reported.
                 size = System.Math.Abs( boFeatures.Summary.TotalDiskSpace );
-                count = (long)boFeatures.Summary.NumberOfPackagesToRemove;
+                count = boFeatures.Summary.NumberOfPackagesToRemove;
             }
 
         }
