@@ -170,7 +170,7 @@ namespace DTMSetup.Registry
             return RemovePreviousSetupBlock(ConvertGuid(upgradeCode));
         }
         /// <summary>
-        /// function to convert a guid from <b>"{EEFB711C-6687-48D7-B3E9-333AF70A6059}"</b> to <b>1C177BEE78669D44B3E933A37FA00695</b>
+        /// function to convert a guid from <b>"{EEFB711C-6687-48D7-B3E9-333AF70A6059}"</b> to <b>C117BFEE78667D843B9E33A37FA00695</b>
         /// the second example is needed if an MSI-Script-snippet needs to block an old version. By magic the Installer "MSICode.TagBits.\
         /// .Installer.Product.Dependencies" is changing the blocking-code to the real guid (see registry for details)
         /// </summary>
@@ -249,8 +249,7 @@ namespace DTMSetup.Registry
 
             const string keyName = "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Installer\\UpgradeCodes";
             RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(keyName, RegistryKeyPermissionCheck.ReadWriteSubTree);
-            var arr = key.GetSubKeyNames();
-            foreach (string s in arr)
+            foreach (string s in key.GetSubKeyNames())
             {
                 if (IsInBlockList(s))
                 {
@@ -291,12 +290,12 @@ namespace DTMSetup.Registry
                     {
                         try
                         {
-                            var foundName = productKey.GetValue("BundleUpgradeCode");
-                            if (foundName != null)
+                            var upgradeCodes = productKey.GetValue("BundleUpgradeCode");
+                            if (upgradeCodes != null)
                             {
-                                foreach (var intend in foundName as string[])
+                                foreach (var upgradeCode in upgradeCodes as string[])
                                 {
-                                    if (intend.Contains(bundleGuid))
+                                    if (upgradeCode.Contains(bundleGuid))
                                     {
                                         var foundVersion = productKey.GetValue("BundleVersion");
                                         if (foundVersion != null)
